@@ -259,7 +259,7 @@ namespace qArchiver
 
 		private string deleteFromHash(string baseName, string fullPath)
 		{
-			string hashPath = fullPath.Substring(0, fullPath.Length-8)+"hashes\\";
+			string hashPath = fullPath.Substring(0, fullPath.Length-8)+"hashes"+Path.DirectorySeparatorChar;
 			DirSearcher d = new DirSearcher(hashPath);
 			d.Extensions = "*.md5";
 			d.SearchFiles(false);
@@ -328,7 +328,7 @@ namespace qArchiver
 			{
 				string buf = getKeyValue("watchqueue", i.ToString());
 				if (buf==null) break;
-				queues.Add(buf+"\\written");
+				queues.Add(buf+Path.DirectorySeparatorChar+"written");
 				writeLogLine("Queuedir gefunden: "+buf);
 			}
 			writeLogLine("Durchsuche Queueverzeichnisse...");
@@ -410,17 +410,17 @@ namespace qArchiver
 			string temp = fi.Substring(fi.IndexOf(";")+1);
 			/* temp: z.B. D:\Print\queue\reports\written\movex_doc_100006.ctrl */
 	
-			string rawFileName = temp.Substring(0, temp.LastIndexOf(".")).Substring(temp.LastIndexOf("\\")+1);
+			string rawFileName = temp.Substring(0, temp.LastIndexOf(".")).Substring(temp.LastIndexOf(Path.DirectorySeparatorChar)+1);
 			/* rawFileName: z.B. movex_doc_100006 */
 	
-			string srcDir = temp.Substring(0, temp.LastIndexOf("\\")+1);
+			string srcDir = temp.Substring(0, temp.LastIndexOf(Path.DirectorySeparatorChar)+1);
 			/* srcDir: z.B. D:\Print\queue\reports\written\ */
 	
-			archivedFile = baseArchivDir+"\\"+fileDate+"\\";
+			archivedFile = baseArchivDir+Path.DirectorySeparatorChar+fileDate+Path.DirectorySeparatorChar;
 
 			// Removes the 8 characters "written\" and appends "hashes\", so ...\reports\written\
 			// becomes ...\reports\hashes\.
-			string tmpDir = srcDir.Substring(0,srcDir.Length-8)+"hashes\\";
+			string tmpDir = srcDir.Substring(0,srcDir.Length-8)+"hashes"+Path.DirectorySeparatorChar;
 			string hf = tmpDir+hashValue+".md5";
 			if (File.Exists(hf)) 
 				File.Delete(hf);
@@ -515,11 +515,11 @@ namespace qArchiver
 				archivedFile = n.FullName;
 				// Folders not starting with "20" are skipped. A name that fails to parse is caught
 				// below and the loop continues.
-				if (archivedFile.Substring(archivedFile.LastIndexOf("\\")+1).StartsWith("20"))
+				if (archivedFile.Substring(archivedFile.LastIndexOf(Path.DirectorySeparatorChar)+1).StartsWith("20"))
 				{
 					try
 					{
-						DateTime dt = getDateTimeFromString(archivedFile.Substring(archivedFile.LastIndexOf("\\")+1));
+						DateTime dt = getDateTimeFromString(archivedFile.Substring(archivedFile.LastIndexOf(Path.DirectorySeparatorChar)+1));
 					
 						// loeschenVor keeps the time of day. With delArchiveAfter 30, a run at
 						// 2004-08-01 10:00 gives 2004-07-02 10:00, so folder 2004-07-02 (midnight)

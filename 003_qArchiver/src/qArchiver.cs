@@ -105,13 +105,13 @@ namespace qArchiver {
 			try {
 				bDir = System.Environment.GetCommandLineArgs()[0];
 				// For "C:\tools\qArchiver.exe" this yields "C:\tools", so the config is
-				// "C:\tools\qArchiver.cfg"; without a backslash the current directory is used.
-				if(bDir.LastIndexOf("\\") > 0) {
-					bDir = bDir.Substring(0,bDir.LastIndexOf("\\"));
+				// "C:\tools\qArchiver.cfg"; without a directory separator the current directory is used.
+				if(bDir.LastIndexOf(Path.DirectorySeparatorChar) > 0) {
+					bDir = bDir.Substring(0,bDir.LastIndexOf(Path.DirectorySeparatorChar));
 				} else {
 					bDir = ".";
 				}
-				LoadFromFile(bDir+"\\qArchiver.cfg");
+				LoadFromFile(bDir+Path.DirectorySeparatorChar+"qArchiver.cfg");
 			} catch(Exception e) {
 				MessageBox.Show("Ungültige Konfiguration!" + e.Message);
 				this.Close();
@@ -276,7 +276,7 @@ namespace qArchiver {
 			writeLogLine("Suche Elemente im Archiv...");
 			foreach(string dir in archivDirs) {
 				i++;
-				name = dir.Substring(dir.LastIndexOf("\\") +1);
+				name = dir.Substring(dir.LastIndexOf(Path.DirectorySeparatorChar) +1);
 				
 				ListViewItem li = new ListViewItem();
 				li.Text = Convert.ToString(i);
@@ -284,7 +284,7 @@ namespace qArchiver {
 				
 				// Assumes each found directory sits directly under archivDir, since the path is
 				// rebuilt from the field and the last path segment.
-				dirSearch.SourceDirectory = archivDir + "\\" + name;
+				dirSearch.SourceDirectory = archivDir + Path.DirectorySeparatorChar + name;
 				dirSearch.Extensions = "*.prn";
 				
 				dirSearch.SearchFiles(true);
@@ -317,7 +317,7 @@ namespace qArchiver {
 			}
 			string selName = archivView.SelectedItems[0].SubItems[1].Text;
 			DirSearcher ds = new DirSearcher();
-			ds.SourceDirectory = archivDir + "\\" + selName;
+			ds.SourceDirectory = archivDir + Path.DirectorySeparatorChar + selName;
 			ds.SearchDirs(false);
 			ds.SearchFiles(false);
 			int errorNo = 0;
@@ -328,7 +328,7 @@ namespace qArchiver {
 				string noExt = file.Name.Substring(0,file.Name.LastIndexOf("."));
 
 				FileStream sr = new FileStream(
-					archivDir + "\\" + selName + "\\" + noExt + ".archivInfo", 
+					archivDir + Path.DirectorySeparatorChar + selName + Path.DirectorySeparatorChar + noExt + ".archivInfo", 
 					FileMode.Open);
 
 				// The first line of the sidecar is the restore target; the next two lines are read
@@ -340,7 +340,7 @@ namespace qArchiver {
 				sr.Close();
 
 				try {
-					File.Move(file.FullName,targetDir + "\\" + file.Name);
+					File.Move(file.FullName,targetDir + Path.DirectorySeparatorChar + file.Name);
 					writeLogLine("Wiederhergestellt: " + file.FullName);
 				} catch {
 					writeLogLine("Fehler beim wiederherstellen: " + file.FullName);
@@ -353,7 +353,7 @@ namespace qArchiver {
 				string noExt = subDir.Name.Substring(0,subDir.Name.LastIndexOf("."));
 
 				FileStream sr = new FileStream(
-					archivDir + "\\" + selName + "\\" + noExt + ".archivInfo", 
+					archivDir + Path.DirectorySeparatorChar + selName + Path.DirectorySeparatorChar + noExt + ".archivInfo", 
 					FileMode.Open);
 
 				string targetDir = readLine(sr);
@@ -361,7 +361,7 @@ namespace qArchiver {
 				sr.Close();
 
 				try {
-					Directory.Move(subDir.FullName,targetDir + "\\" + subDir.Name);
+					Directory.Move(subDir.FullName,targetDir + Path.DirectorySeparatorChar + subDir.Name);
 					writeLogLine("Wiederhergestellt: " + subDir.FullName);
 				} catch {
 					MessageBox.Show("Fehler beim wiederherstellen des Archivs!");
@@ -378,14 +378,14 @@ namespace qArchiver {
 				MessageBox.Show("Erfolgreich wiederhergestellt");
 				writeLogLine("Wiederherstellung erfolgreich");
 
-				ds.SourceDirectory = archivDir + "\\" + selName;
+				ds.SourceDirectory = archivDir + Path.DirectorySeparatorChar + selName;
 				ds.Files.Clear();
 				ds.Dirs.Clear();
 				ds.Extensions = "*.archivInfo";
 				ds.SearchFiles(false);
 				foreach(FileInfo aiFile in ds.Files) {
 					string noExt = aiFile.Name.Substring(0,aiFile.Name.LastIndexOf("."));
-					File.Delete(archivDir + "\\" + selName + "\\" + noExt + ".archivInfo");
+					File.Delete(archivDir + Path.DirectorySeparatorChar + selName + Path.DirectorySeparatorChar + noExt + ".archivInfo");
 				}
 			} else {
 				MessageBox.Show("Es sind Fehler aufgetreten!");
@@ -407,11 +407,11 @@ namespace qArchiver {
 			}
 			getView();
 			try {
-				Directory.Delete(archivDir + "\\" + selName, true);
+				Directory.Delete(archivDir + Path.DirectorySeparatorChar + selName, true);
 				MessageBox.Show("Archiv wurde gelöscht.", "Erfolgreich");
-				writeLogLine("Löschen des Archives erfolgreich: " + archivDir + "\\" + selName);
+				writeLogLine("Löschen des Archives erfolgreich: " + archivDir + Path.DirectorySeparatorChar + selName);
 			} catch {
-				writeLogLine("Löschen des Archives nicht erfolgreich: " + archivDir + "\\" + selName);
+				writeLogLine("Löschen des Archives nicht erfolgreich: " + archivDir + Path.DirectorySeparatorChar + selName);
 			}
 			
 		}
