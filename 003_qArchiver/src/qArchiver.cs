@@ -405,7 +405,6 @@ namespace qArchiver {
 				MessageBox.Show("Abgebrochen.");
 				return;
 			}
-			getView();
 			try {
 				Directory.Delete(archivDir + Path.DirectorySeparatorChar + selName, true);
 				MessageBox.Show("Archiv wurde gelöscht.", "Erfolgreich");
@@ -413,6 +412,7 @@ namespace qArchiver {
 			} catch {
 				writeLogLine("Löschen des Archives nicht erfolgreich: " + archivDir + Path.DirectorySeparatorChar + selName);
 			}
+			getView();
 			
 		}
 		
