@@ -62,7 +62,7 @@ namespace qArchiver
 
 		public void enableStepTimer()
 		{
-			if (doInteraktiv) stepTimer.Change(100, 100);
+			if (doInteraktiv) stepTimer.Change(100, -1);
 		}
 
 		public void disableStepTimer()
@@ -217,6 +217,13 @@ namespace qArchiver
 
 		private void stepTimer_Tick(Object sender)
 		{
+			// The timers call back on a pool thread; the steps use the form's controls, so they run
+			// on the form's own thread.
+			if (InvokeRequired)
+			{
+				BeginInvoke(stepTimerCb, sender);
+				return;
+			}
 			if (step == 0)
 			{
 				statusLabel.Text = "Beginne Reinigung... Bitte warten...";
@@ -384,6 +391,7 @@ namespace qArchiver
 			}
 			writeLogLine("Archivierung beendet");
 			UpdateStatus("Archivierung beendet!");
+			doClose = true;
 		}
 
 		private void cleanUp(string fi, string hashValue)
@@ -546,7 +554,7 @@ namespace qArchiver
 			}
 			UpdateStatus("Bereinigung beendet!");
 			writeLogLine("Bereinigung beendet");
-			doClose = true;
+			doPurge = true;
 		}
 
 		private void closeMessage()
@@ -559,6 +567,11 @@ namespace qArchiver
 
 		private void tickTimer_Tick(Object sender)
 		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(tickTimerCb, sender);
+				return;
+			}
 			writeLogLine("tickTimer_Tick() - > Tick! (Ticks: "+ticks.ToString()+")");
 			ticks--;
 			statusLabel.Text = statusMsg.Replace("$$$", Convert.ToString(ticks));
@@ -595,7 +608,8 @@ namespace qArchiver
 
 		private void doSomethingFunc(object sender, System.EventArgs e)
 		{
-			// This runs on the UI thread and turns the doClose flag set by delArchives into the
+			// This runs on the UI thread. It turns the doPurge flag set by delArchives into a short
+			// countdown to the archive step, and the doClose flag set by doArchive into the
 			// closing countdown.
 			if (doClose) 
 			{
