@@ -16,6 +16,8 @@ namespace Tests
 	{
 		public readonly string Dir;
 		public Process Proc;
+		/// <summary>Set, the program reaches the web through this proxy.</summary>
+		public string Proxy;
 
 		public Gui()
 		{
@@ -41,6 +43,7 @@ namespace Tests
 			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args));
 			psi.WorkingDirectory = Dir;
 			psi.UseShellExecute = false;
+			if (Proxy != null) psi.EnvironmentVariables["http_proxy"] = Proxy;
 			Proc = Process.Start(psi);
 		}
 
