@@ -13,7 +13,7 @@ namespace Tests
 
 		/// <summary>
 		/// qArchiver.cfg beside the exe; a queue with an old job (ctrl, prn, subdocs and its hash),
-		/// a job too young and one without a date.
+		/// a job too young, one without a date and one whose date can't be read.
 		/// </summary>
 		static void makeQueue(Gui g)
 		{
@@ -25,6 +25,7 @@ namespace Tests
 			g.Write("queue/hashes/abc.md5", "abc\n");
 			g.Write("queue/written/jung.ctrl", "hash def\ndtTransfer = \"" + today + "Z\";\n");
 			g.Write("queue/written/leer.ctrl", "hash ghi\ndtTransfer = \"\";\n");
+			g.Write("queue/written/kaputt.ctrl", "hash jkl\ndtTransfer = \"2020-1-5Z\";\n");
 		}
 
 		[Theory]
@@ -47,10 +48,11 @@ namespace Tests
 				Assert.False(File.Exists(g.At("queue/hashes/abc.md5")));
 				Assert.False(Directory.Exists(g.At("archiv/2019-01-01")));
 				Assert.True(File.Exists(g.At("archiv/" + today + "/y.prn")));
-				Assert.True(File.Exists(g.At("queue/written/jung.ctrl")) && File.Exists(g.At("queue/written/leer.ctrl")));
+				Assert.True(File.Exists(g.At("queue/written/jung.ctrl")) && File.Exists(g.At("queue/written/leer.ctrl")) && File.Exists(g.At("queue/written/kaputt.ctrl")));
 				string log = File.ReadAllText(g.At("log.txt"));
 				Assert.Contains("Archiv gelöscht: " + g.At("archiv/2019-01-01"), log);
 				Assert.Contains("Druckdaten gefunden: " + g.At("queue/written/alt.ctrl"), log);
+				Assert.Contains("Datum nicht lesbar in " + g.At("queue/written/kaputt.ctrl"), log);
 				Assert.Contains("Programm beendet", log);
 			}
 		}
@@ -128,6 +130,14 @@ namespace Tests
 				g.Answer();
 				g.Answer();
 				Gui.Until(() => File.Exists(g.At("log.txt")) && File.ReadAllText(g.At("log.txt")).Contains("Abbruch: Archivierungsorder konnte nicht gefunden werden."), "log line");
+				g.Proc.Kill();
+				g.Proc.WaitForExit(10000);
+
+				// A line without '=' makes the settings unreadable: its message, then the program ends.
+				g.Write("qArchiver.cfg", "[global]\narchivedir=" + g.At("archiv") + "\nkaputt\n");
+				g.Start(program, "--archive");
+				g.Answer();
+				Assert.Equal(0, g.WaitExit(30));
 			}
 		}
 
@@ -153,6 +163,7 @@ namespace Tests
 				d.SearchDirs(false);
 				d.SearchDirs(false);
 				Assert.Equal(new[] { "sub" }, d.Dirs.Cast<DirectoryInfo>().Select(f => f.Name));
+				Assert.Equal(3, d.Files.Count);
 				d.SearchDirs(true);
 				Assert.Equal(new[] { "deeper", "sub" }, d.Dirs.Cast<DirectoryInfo>().Select(f => f.Name).OrderBy(n => n));
 			}

@@ -82,7 +82,6 @@ namespace qArchiver
             try
             {
                 string[] exts = Extensions.Split(';');
-                Files.Clear();
                 foreach (DirectoryInfo dirInfo in baseDir.GetDirectories("*"))
                 {
                     Dirs.Add(dirInfo);

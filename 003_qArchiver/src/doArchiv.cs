@@ -365,7 +365,18 @@ namespace qArchiver
 							tstr = tstr.Replace("\"", "");
 							tstr = tstr.Replace("\"", "");
 							tstr = tstr.Replace(" ", "");
-							DateTime dt = getDateTimeFromString(tstr);
+							DateTime dt;
+							// An unreadable date leaves the job in the queue; the break lets the
+							// control file be closed below and the next job be read.
+							try
+							{
+								dt = getDateTimeFromString(tstr);
+							}
+							catch (Exception e)
+							{
+								writeLogLine("Datum nicht lesbar in "+f.FullName+" ("+e.Message+")");
+								break;
+							}
 							TimeSpan diff = DateTime.Now-dt;
 							// A job is archived only when its age in whole days is strictly above
 							// archiveAfter. For example, with archiveAfter 3, a job aged 3 days 23
@@ -440,10 +451,11 @@ namespace qArchiver
 				writeLogLine("Erzeuge Ordner "+archivedFile);
 				Directory.CreateDirectory(archivedFile);
 			} 
-			catch
+			catch (Exception e)
 			{
-
-				writeLogLine("Existiert bereits!");
+				// Without its folder the job can't be archived; it stays in the queue.
+				writeLogLine("Ordner konnte nicht erzeugt werden: "+archivedFile+" ("+e.Message+")");
+				return;
 			}
 			// Stores the source queue folder beside the archived files, overwriting any earlier
 			// info file of the same name.

@@ -93,7 +93,7 @@ namespace qArchiver {
 				if(arg.ToLower() == "--help" || arg == "-?" || arg == "/?" || arg == "?") {
 					MessageBox.Show("Verfügbare Parameter:\n--archive\t\tArchiviert und bereinigt automatisch\n--log <datei>\tAngabe einer Logdatei\n--interactive Nur in Verbindung mit --archive,\n\t\tlässt Prozess langsamer laufen");
 				}
-				if(arg.ToLower() == "--log") {
+				if(arg.ToLower() == "--log" && i+1 < argv.Length) {
 					doLog = true;
 					// "--log" consumes the next argument as the log file name.
 					i++;
@@ -114,7 +114,8 @@ namespace qArchiver {
 				LoadFromFile(bDir+Path.DirectorySeparatorChar+"qArchiver.cfg");
 			} catch(Exception e) {
 				MessageBox.Show("Ungültige Konfiguration!" + e.Message);
-				this.Close();
+				// Deferred like the close after --archive: a form closed in its constructor can't be run.
+				closeTimer.Enabled = true;
 				return;
 			}
 			
