@@ -18,6 +18,8 @@ namespace Tests
 		public Process Proc;
 		/// <summary>Set, the program reaches the web through this proxy.</summary>
 		public string Proxy;
+		/// <summary>Set, the program runs with this HOME (and the certificates it trusts there).</summary>
+		public string Home;
 
 		public Gui()
 		{
@@ -44,6 +46,7 @@ namespace Tests
 			psi.WorkingDirectory = Dir;
 			psi.UseShellExecute = false;
 			if (Proxy != null) psi.EnvironmentVariables["http_proxy"] = Proxy;
+			if (Home != null) psi.EnvironmentVariables["HOME"] = Home;
 			Proc = Process.Start(psi);
 		}
 

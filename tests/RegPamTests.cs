@@ -13,20 +13,29 @@ namespace Tests
 	{
 		static readonly Type program = typeof(RegPAM.Form1);
 
-		/// <summary>The stand-in registration server on a free port, with the lines it printed.</summary>
+		/// <summary>
+		/// The stand-in registration server on a free port, with the lines it printed, and a HOME
+		/// whose Mono trusts its certificate alone.
+		/// </summary>
 		sealed class Server : IDisposable
 		{
 			readonly Process proc;
 			readonly List<string> lines = new List<string>();
 			public readonly string Proxy;
+			public readonly string Home = Path.Combine(Path.GetTempPath(), "regserver" + Guid.NewGuid().ToString("N"));
 
 			public Server()
 			{
+				Directory.CreateDirectory(Home);
+				run("openssl", "req -x509 -newkey rsa:2048 -nodes -days 2 -subj /CN=registration-a.example -addext "
+					+ "subjectAltName=DNS:registration-a.example,DNS:registration-b.example,DNS:registration-c.example -keyout server.key -out server.crt");
+				run("openssl", "pkcs12 -export -legacy -in server.crt -inkey server.key -out server.pfx -passout pass:");
+				run("cert-sync", "--user server.crt");
 				TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 				free.Start();
 				int port = ((IPEndPoint)free.LocalEndpoint).Port;
 				free.Stop();
-				ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + typeof(RegServer.Program).Assembly.Location + "\" " + port);
+				ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + typeof(RegServer.Program).Assembly.Location + "\" " + port + " \"" + Path.Combine(Home, "server.pfx") + "\"");
 				psi.UseShellExecute = false;
 				psi.RedirectStandardOutput = true;
 				proc = Process.Start(psi);
@@ -44,10 +53,26 @@ namespace Tests
 				return found;
 			}
 
+			void run(string file, string args)
+			{
+				ProcessStartInfo psi = new ProcessStartInfo(file, args);
+				psi.WorkingDirectory = Home;
+				psi.EnvironmentVariables["HOME"] = Home;
+				psi.UseShellExecute = false;
+				psi.RedirectStandardOutput = true;
+				psi.RedirectStandardError = true;
+				using (Process p = Process.Start(psi))
+				{
+					p.StandardOutput.ReadToEnd();
+					Assert.True(p.WaitForExit(30000) && p.ExitCode == 0, file + " " + args + ": " + p.StandardError.ReadToEnd());
+				}
+			}
+
 			public void Dispose()
 			{
 				proc.Kill();
 				proc.WaitForExit(10000);
+				try { Directory.Delete(Home, true); } catch { }
 			}
 		}
 
@@ -92,6 +117,7 @@ namespace Tests
 			using (Gui g = withLanguageFile())
 			{
 				g.Proxy = server.Proxy;
+				g.Home = server.Home;
 				g.Start(program, "de dpcom");
 				g.Click(g.Window("Neuer Print&Mail - Kunde"), 10, 10);
 				// Benutzername, Anrede, Titel, Vorname, Nachname, Strasse, PLZ, Ort, Firma, Privat, Land,
@@ -120,7 +146,7 @@ namespace Tests
 				string query = server.Request("/registerByClient.php?");
 				Assert.Contains("ip=127.0.0.1&username=maxuser&keineFirma=0&firma=Muster%20GmbH&anrede=Herr&", query);
 				Assert.Contains("&forename=Max&name=Muster&address=Hauptstr%201%0d&zip=12345&city=Berlin&country=Belgien&telephone=030123&", query);
-				Assert.Contains("&email=max@example.org&", query);
+				Assert.Contains("&email=max%40example.org&", query);
 				Assert.EndsWith("&L=de&agbAkzeptiert=einverstanden&reseller=dp&action=registrieren", query);
 				server.Request("/getIp.php");
 			}
@@ -132,19 +158,20 @@ namespace Tests
 			using (Server server = new Server())
 			using (Gui g = withLanguageFile())
 			{
-				g.Write("prefill.xml", "<?xml version=\"1.0\"?><registrierung><username>erika</username><firma>Beispiel AG</firma>"
+				g.Write("prefill.xml", "<?xml version=\"1.0\"?><registrierung><username>erika</username><firma>Beispiel &amp; Partner #1</firma>"
 					+ "<anrede>Frau</anrede><name>Mustermann</name><forename>Erika</forename><address>Weg 2</address>"
 					+ "<city>Bern</city><zip>3000</zip><country>Schweiz</country><telephone>031999</telephone>"
 					+ "<email>erika@example.org</email><sprache>Englisch</sprache></registrierung>");
 				g.Proxy = server.Proxy;
+				g.Home = server.Home;
 				g.Start(program, "de webtobrief prefill.xml");
 				g.Click(g.Window("Neuer Print&Mail - Kunde"), 10, 10);
 				g.Click(g.Window("Ich habe die Informationen.*"), 10, 10);
 				g.Click(g.Window("Registrieren"), 10, 10);
 
 				string query = server.Request("/registerByClient.php?");
-				Assert.Contains("&username=erika&keineFirma=0&firma=Beispiel%20AG&anrede=Frau&title=&forename=Erika&name=Mustermann&address=Weg%202%0d&zip=3000&city=Bern&country=Schweiz&telephone=031999&", query);
-				Assert.Contains("&email=erika@example.org&", query);
+				Assert.Contains("&username=erika&keineFirma=0&firma=Beispiel%20%26%20Partner%20%231&anrede=Frau&title=&forename=Erika&name=Mustermann&address=Weg%202%0d&zip=3000&city=Bern&country=Schweiz&telephone=031999&", query);
+				Assert.Contains("&email=erika%40example.org&", query);
 				Assert.EndsWith("&L=en&agbAkzeptiert=einverstanden&reseller=webtobrief&action=registrieren", query);
 			}
 		}

@@ -101,8 +101,8 @@ namespace RegPAM
 			//
 			InitializeComponent();
 
-			ipCheck = "http://~HOST~/getIp.php";
-			regUrl = "http://~HOST~/registerByClient.php";
+			ipCheck = "https://~HOST~/getIp.php";
+			regUrl = "https://~HOST~/registerByClient.php";
 
 			objTranslations = new ArrayList() ;
 			strTranslations = new ArrayList();
@@ -218,14 +218,14 @@ namespace RegPAM
 			if (reseller == "webpost")
 				resellerWeb = "fpuk";
 
-			normalRegUrl = "http://" + host + "/registrieren.php?res=" + resellerWeb;
-
 			//Solved #165457
 			if (reseller == "webpost_be") {
 				this.txTitel.Visible = false;
 				this.lbTitel.Visible = false;
 				resellerWeb = "fpbe";
 			}
+
+			normalRegUrl = "http://" + host + "/registrieren.php?res=" + resellerWeb;
 
 			if (reseller == "sagede")
 			{
@@ -341,6 +341,7 @@ namespace RegPAM
 				{
 
 					varValue = textLine.Split('=');
+					if (varValue.Length < 2) continue;
 					varValue[1] = varValue[1].Replace("\\n", "\n");
 					if (varValue[0] == "btnOk")
 					{
@@ -1196,7 +1197,7 @@ namespace RegPAM
 			}
 			// call Userdataadministration
 			
-			postData = "ip=" + ip + "&username="+this.txUser.Text.Trim()+"&";
+			postData = "ip=" + ip + "&username="+Uri.EscapeDataString(this.txUser.Text.Trim())+"&";
 			if (txFirma.ReadOnly)
 			{
 				postData += "keineFirma=1&";
@@ -1206,22 +1207,22 @@ namespace RegPAM
 			{
 				postData += "keineFirma=0&";
 			}
-			postData += "firma=" + this.txFirma.Text+"&";
-			postData += "anrede=" + this.txAnrede.Text +"&";
-			postData += "title=" + this.txTitel.Text + "&";
-			postData += "forename=" + this.txVorname.Text + "&";
-			postData += "name=" + this.txNachname.Text + "&";
-			postData += "address=" + this.txStrasse.Text + "%0d" + this.txStrasse2.Text + "&";
-			postData += "zip=" + this.txPlz.Text + "&";
-			postData += "city=" + this.txOrt.Text + "&";
-			postData += "country=" + this.txLand.Text + "&";
-			postData += "telephone=" + this.txTelefon.Text + "&";
-			postData += "telefax=" + this.txTelefax.Text + "&";
-			postData += "email=" + this.txMail.Text + "&";
-			postData += "steuernummer=" + this.txtSteuer.Text + "&";
-			postData += "vertriebsreferenz=" + this.txVertriebsnummer.Text + "&";
-			postData += "organisationWWW=" + this.txWww.Text + "&";
-            postData += "couponCode=" + this.txCouponCode.Text + "&";
+			postData += "firma=" + Uri.EscapeDataString(this.txFirma.Text)+"&";
+			postData += "anrede=" + Uri.EscapeDataString(this.txAnrede.Text) +"&";
+			postData += "title=" + Uri.EscapeDataString(this.txTitel.Text) + "&";
+			postData += "forename=" + Uri.EscapeDataString(this.txVorname.Text) + "&";
+			postData += "name=" + Uri.EscapeDataString(this.txNachname.Text) + "&";
+			postData += "address=" + Uri.EscapeDataString(this.txStrasse.Text) + "%0d" + Uri.EscapeDataString(this.txStrasse2.Text) + "&";
+			postData += "zip=" + Uri.EscapeDataString(this.txPlz.Text) + "&";
+			postData += "city=" + Uri.EscapeDataString(this.txOrt.Text) + "&";
+			postData += "country=" + Uri.EscapeDataString(this.txLand.Text) + "&";
+			postData += "telephone=" + Uri.EscapeDataString(this.txTelefon.Text) + "&";
+			postData += "telefax=" + Uri.EscapeDataString(this.txTelefax.Text) + "&";
+			postData += "email=" + Uri.EscapeDataString(this.txMail.Text) + "&";
+			postData += "steuernummer=" + Uri.EscapeDataString(this.txtSteuer.Text) + "&";
+			postData += "vertriebsreferenz=" + Uri.EscapeDataString(this.txVertriebsnummer.Text) + "&";
+			postData += "organisationWWW=" + Uri.EscapeDataString(this.txWww.Text) + "&";
+            postData += "couponCode=" + Uri.EscapeDataString(this.txCouponCode.Text) + "&";
 			if (this.txLanguage.Text == "" && this.reseller == "webpost") 
 				this.txLanguage.Text = "Englisch";
 
