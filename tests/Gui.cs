@@ -82,7 +82,7 @@ namespace Tests
 
 		public static string Find(string title)
 		{
-			return Xdo("search --name \"^" + title + "$\"").Split('\n')[0];
+			return Xdo("search --onlyvisible --name \"^" + title + "$\"").Split('\n')[0];
 		}
 
 		/// <summary>Waits for a window whose whole title fits the pattern and returns its id.</summary>
