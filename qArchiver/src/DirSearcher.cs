@@ -81,7 +81,6 @@ namespace qArchiver
         {
             try
             {
-                string[] exts = Extensions.Split(';');
                 foreach (DirectoryInfo dirInfo in baseDir.GetDirectories("*"))
                 {
                     Dirs.Add(dirInfo);

@@ -19,7 +19,6 @@ namespace qArchiver
 		private System.Collections.ArrayList iniArray;
 		private string logFileName;
 		private System.Windows.Forms.ProgressBar progressBar1;
-		private System.Threading.Thread arc;
 		private string baseArchivDir;
 		private System.Threading.Timer stepTimer;
 		private System.Threading.Timer tickTimer;
@@ -27,9 +26,7 @@ namespace qArchiver
 		private System.DateTime loeschenVor;
 		private System.Windows.Forms.Label statusLabel;
 		private System.Windows.Forms.ListBox statusList;
-		private System.Windows.Forms.Timer doSomething;
-		private System.Collections.ArrayList ctrlFiles;
-		private System.Collections.ArrayList archivDirs;
+		private System.Windows.Forms.Timer flagTimer;
 		private string statusMsg;
 		private System.Threading.TimerCallback tickTimerCb;
 		private System.Threading.TimerCallback stepTimerCb;
@@ -75,7 +72,6 @@ namespace qArchiver
 
 		public doArchiv(System.Collections.ArrayList _iniArray, bool _doLog, string _logFileName, bool _doInteraktiv)
 		{
-			iniArray = new ArrayList();
 			iniArray = _iniArray;
 			doInteraktiv = _doInteraktiv;
 			tickTimerCb = new TimerCallback(tickTimer_Tick);
@@ -147,7 +143,7 @@ namespace qArchiver
 			this.statusLabel = new System.Windows.Forms.Label();
 			this.progressBar1 = new System.Windows.Forms.ProgressBar();
 			this.statusList = new System.Windows.Forms.ListBox();
-			this.doSomething = new System.Windows.Forms.Timer(this.components);
+			this.flagTimer = new System.Windows.Forms.Timer(this.components);
 			this.SuspendLayout();
 			// 
 			// statusLabel
@@ -173,10 +169,10 @@ namespace qArchiver
 			this.statusList.Size = new System.Drawing.Size(424, 56);
 			this.statusList.TabIndex = 2;
 			// 
-			// doSomething
+			// flagTimer
 			// 
-			this.doSomething.Enabled = true;
-			this.doSomething.Tick += new System.EventHandler(this.doSomethingFunc);
+			this.flagTimer.Enabled = true;
+			this.flagTimer.Tick += new System.EventHandler(this.flagTimer_Tick);
 			// 
 			// doArchiv
 			// 
@@ -289,14 +285,13 @@ namespace qArchiver
 					lineRead = readLine(hashFile);
 					// A line that trims to empty also ends the scan of this hash file.
 					if (lineRead=="") break;
-					string current = lineRead;
-					if (current.IndexOf(baseName) >=0) 
+					if (lineRead.IndexOf(baseName) >=0) 
 					{
 						matched = true;
-						line = current+"\r\n"+fi.FullName;
+						line = lineRead+"\r\n"+fi.FullName;
 					} 
 					else
-						lines.Add(current+"\r\n");
+						lines.Add(lineRead+"\r\n");
 				}
 				hashFile.Close();
 				// Only the first hash file containing baseName is rewritten. If no other lines
@@ -326,8 +321,6 @@ namespace qArchiver
 			UpdateStatus("Beginne Archivierung...");
 			writeLogLine("Suche Queueverzeichnisse...");
 			System.Collections.ArrayList queues = new ArrayList();
-			string baseArchivDir = getKeyValue("global", "archivedir");
-			int purgeDays = Convert.ToInt16(getKeyValue("global", "delArchiveAfter"));
 			int archivDays = Convert.ToInt16(getKeyValue("global", "archiveAfter"));
 			// Queue keys are read as 1, 2, 3 and so on, stopping at the first missing number. Each
 			// queue's jobs are read from its "written" subfolder.
@@ -362,7 +355,6 @@ namespace qArchiver
 							// Keeps only the text after '=': dtTransfer = "2004-07-02Z"; becomes
 							// 2004-07-02Z; once quotes and spaces are removed.
 							string tstr = line.Substring(line.IndexOf("=")+1);
-							tstr = tstr.Replace("\"", "");
 							tstr = tstr.Replace("\"", "");
 							tstr = tstr.Replace(" ", "");
 							DateTime dt;
@@ -526,7 +518,6 @@ namespace qArchiver
 		{
 			string archivedFile;
 			string baseArchivedFile = getKeyValue("global", "archivedir");
-			ArrayList hashValues = new ArrayList();
 			DirSearcher d = new DirSearcher(baseArchivedFile);
 			d.SearchDirs(false);
 			UpdateStatus("Lösche alte Archivdateien...");
@@ -618,7 +609,7 @@ namespace qArchiver
 			return null;
 		}
 
-		private void doSomethingFunc(object sender, System.EventArgs e)
+		private void flagTimer_Tick(object sender, System.EventArgs e)
 		{
 			// This runs on the UI thread. It turns the doPurge flag set by delArchives into a short
 			// countdown to the archive step, and the doClose flag set by doArchive into the

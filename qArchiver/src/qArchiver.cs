@@ -24,10 +24,10 @@ namespace qArchiver {
 
 		public int purgeDays;
 		private DirSearcher dirSearch;
-		public System.Windows.Forms.ColumnHeader columnHeader1;
-		private System.Windows.Forms.ColumnHeader columnHeader2;
+		public System.Windows.Forms.ColumnHeader hdrArchivId;
+		private System.Windows.Forms.ColumnHeader hdrArchivname;
 		private System.Windows.Forms.Button btnRestore;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button btnDelete;
 		private System.Windows.Forms.ListView archivView;
 		private System.Windows.Forms.Timer closeTimer;
 		private System.Windows.Forms.ColumnHeader hdrDokumente;
@@ -171,10 +171,10 @@ namespace qArchiver {
 		{
 			this.components = new System.ComponentModel.Container();
 			this.archivView = new System.Windows.Forms.ListView();
-			this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
-			this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
+			this.hdrArchivId = new System.Windows.Forms.ColumnHeader();
+			this.hdrArchivname = new System.Windows.Forms.ColumnHeader();
 			this.btnRestore = new System.Windows.Forms.Button();
-			this.button1 = new System.Windows.Forms.Button();
+			this.btnDelete = new System.Windows.Forms.Button();
 			this.closeTimer = new System.Windows.Forms.Timer(this.components);
 			this.hdrDokumente = new System.Windows.Forms.ColumnHeader();
 			this.SuspendLayout();
@@ -182,8 +182,8 @@ namespace qArchiver {
 			// archivView
 			// 
 			this.archivView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-																						 this.columnHeader1,
-																						 this.columnHeader2,
+																						 this.hdrArchivId,
+																						 this.hdrArchivname,
 																						 this.hdrDokumente});
 			this.archivView.FullRowSelect = true;
 			this.archivView.GridLines = true;
@@ -194,14 +194,14 @@ namespace qArchiver {
 			this.archivView.TabIndex = 0;
 			this.archivView.View = System.Windows.Forms.View.Details;
 			// 
-			// columnHeader1
+			// hdrArchivId
 			// 
-			this.columnHeader1.Text = "Archiv-ID";
+			this.hdrArchivId.Text = "Archiv-ID";
 			// 
-			// columnHeader2
+			// hdrArchivname
 			// 
-			this.columnHeader2.Text = "Archivname";
-			this.columnHeader2.Width = 351;
+			this.hdrArchivname.Text = "Archivname";
+			this.hdrArchivname.Width = 351;
 			// 
 			// btnRestore
 			// 
@@ -212,14 +212,14 @@ namespace qArchiver {
 			this.btnRestore.Text = "Archiv wiederherstellen";
 			this.btnRestore.Click += new System.EventHandler(this.btnRestore_Click);
 			// 
-			// button1
+			// btnDelete
 			// 
-			this.button1.Location = new System.Drawing.Point(552, 192);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(216, 23);
-			this.button1.TabIndex = 2;
-			this.button1.Text = "Archiv löschen";
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.btnDelete.Location = new System.Drawing.Point(552, 192);
+			this.btnDelete.Name = "btnDelete";
+			this.btnDelete.Size = new System.Drawing.Size(216, 23);
+			this.btnDelete.TabIndex = 2;
+			this.btnDelete.Text = "Archiv löschen";
+			this.btnDelete.Click += new System.EventHandler(this.btnDelete_Click);
 			// 
 			// closeTimer
 			// 
@@ -235,7 +235,7 @@ namespace qArchiver {
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(776, 228);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.btnDelete);
 			this.Controls.Add(this.btnRestore);
 			this.Controls.Add(this.archivView);
 			this.Name = "qArchiver";
@@ -394,7 +394,7 @@ namespace qArchiver {
 			}
 		}
 
-		private void button1_Click(object sender, System.EventArgs e) {
+		private void btnDelete_Click(object sender, System.EventArgs e) {
 			if(archivView.SelectedItems.Count == 0) {
 				MessageBox.Show("Kein Archiv ausgewählt.");
 				return ;
