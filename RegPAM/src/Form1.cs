@@ -215,9 +215,6 @@ namespace RegPAM
 			if (reseller == "sagede")
 				resellerWeb = "sagede";
 
-			if (reseller == "webpost")
-				resellerWeb = "fpuk";
-
 			//Solved #165457
 			if (reseller == "webpost_be") {
 				this.txTitel.Visible = false;
@@ -381,11 +378,11 @@ namespace RegPAM
 				{
 					if (xtr.NodeType == XmlNodeType.Element)
 					{
-						actElement = xtr.Name.ToString();
+						actElement = xtr.Name;
 					}
 					if (xtr.NodeType == XmlNodeType.Text)
 					{
-						string contenStr = xtr.Value.ToString();
+						string contenStr = xtr.Value;
 						if (actElement == "username")
 							txUser.Text = contenStr;
 						if (actElement == "firma")
@@ -601,7 +598,7 @@ namespace RegPAM
 			this.btnOk.Size = new System.Drawing.Size(136, 23);
 			this.btnOk.TabIndex = 2;
 			this.btnOk.Text = "Registrieren";
-			this.btnOk.Click += new System.EventHandler(this.button1_Click);
+			this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
 			// 
 			// btnCancel
 			// 
@@ -610,7 +607,7 @@ namespace RegPAM
 			this.btnCancel.Size = new System.Drawing.Size(75, 23);
 			this.btnCancel.TabIndex = 1;
 			this.btnCancel.Text = "Abbrechen";
-			this.btnCancel.Click += new System.EventHandler(this.button2_Click);
+			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
 			// 
 			// panel1
 			// 
@@ -663,7 +660,7 @@ namespace RegPAM
 			this.grpExisting.TabIndex = 9;
 			this.grpExisting.TabStop = false;
 			this.grpExisting.Text = "Vorhandene Seriennummer";
-			this.grpExisting.Enter += new System.EventHandler(this.groupBox1_Enter);
+			this.grpExisting.Enter += new System.EventHandler(this.grpExisting_Enter);
 			// 
 			// txSeriennummer
 			// 
@@ -672,7 +669,7 @@ namespace RegPAM
 			this.txSeriennummer.Size = new System.Drawing.Size(360, 20);
 			this.txSeriennummer.TabIndex = 10;
 			this.txSeriennummer.TextChanged += new System.EventHandler(this.txSeriennummer_TextChanged);
-			this.txSeriennummer.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txSeriennummer_TextChanged);
+			this.txSeriennummer.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txSeriennummer_KeyPress);
 			// 
 			// lbSerial
 			// 
@@ -692,7 +689,7 @@ namespace RegPAM
 			this.rdExist.TabIndex = 10;
 			this.rdExist.TabStop = true;
 			this.rdExist.Text = "Bestehender Kunde (mit Seriennummer)";
-			this.rdExist.CheckedChanged += new System.EventHandler(this.radioButton1_CheckedChanged);
+			this.rdExist.CheckedChanged += new System.EventHandler(this.rdExist_CheckedChanged);
 			// 
 			// rdNew
 			// 
@@ -701,7 +698,7 @@ namespace RegPAM
 			this.rdNew.Size = new System.Drawing.Size(208, 32);
 			this.rdNew.TabIndex = 11;
 			this.rdNew.Text = "Neuer Print&Mail - Kunde";
-			this.rdNew.CheckedChanged += new System.EventHandler(this.radioButton1_CheckedChanged);
+			this.rdNew.CheckedChanged += new System.EventHandler(this.rdExist_CheckedChanged);
 			// 
 			// grpNew
 			// 
@@ -813,7 +810,7 @@ namespace RegPAM
 			this.txLanguage.Name = "txLanguage";
 			this.txLanguage.Size = new System.Drawing.Size(128, 21);
 			this.txLanguage.TabIndex = 38;
-			this.txLanguage.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txLanguage.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			this.txLanguage.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txLand_KeyPress);
 			// 
 			// lbLanguage
@@ -850,7 +847,7 @@ namespace RegPAM
 			this.txOrt.Size = new System.Drawing.Size(128, 20);
 			this.txOrt.TabIndex = 7;
 			this.txOrt.Text = "";
-			this.txOrt.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txOrt.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// lbOrt
 			// 
@@ -868,7 +865,7 @@ namespace RegPAM
 			this.txPlz.Size = new System.Drawing.Size(128, 20);
 			this.txPlz.TabIndex = 6;
 			this.txPlz.Text = "";
-			this.txPlz.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txPlz.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// lbPlz
 			// 
@@ -895,7 +892,7 @@ namespace RegPAM
 			this.txLand.Name = "txLand";
 			this.txLand.Size = new System.Drawing.Size(160, 21);
 			this.txLand.TabIndex = 10;
-			this.txLand.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txLand.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			this.txLand.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txLand_KeyPress);
 			// 
 			// chkAGB
@@ -906,8 +903,8 @@ namespace RegPAM
 			this.chkAGB.TabIndex = 15;
 			this.chkAGB.Text = "Ich habe die Informationen zur Registrierung und die AGB der Beispiel Software " +
 				"GmbH gelesen und stimme diesen zu.";
-			this.chkAGB.CheckedChanged += new System.EventHandler(this.txLand_TextChanged);
-			this.chkAGB.Click += new System.EventHandler(this.txLand_TextChanged);
+			this.chkAGB.CheckedChanged += new System.EventHandler(this.eingabe_Changed);
+			this.chkAGB.Click += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// txWww
 			// 
@@ -933,7 +930,7 @@ namespace RegPAM
 			this.txMail.Size = new System.Drawing.Size(160, 20);
 			this.txMail.TabIndex = 13;
 			this.txMail.Text = "";
-			this.txMail.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txMail.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// lbMail
 			// 
@@ -951,7 +948,7 @@ namespace RegPAM
 			this.txTelefax.Size = new System.Drawing.Size(160, 20);
 			this.txTelefax.TabIndex = 12;
 			this.txTelefax.Text = "";
-			this.txTelefax.TextChanged += new System.EventHandler(this.textBox5_TextChanged);
+			this.txTelefax.TextChanged += new System.EventHandler(this.txTelefax_TextChanged);
 			// 
 			// lbTelefax
 			// 
@@ -968,7 +965,7 @@ namespace RegPAM
 			this.txAnrede.Name = "txAnrede";
 			this.txAnrede.Size = new System.Drawing.Size(128, 21);
 			this.txAnrede.TabIndex = 1;
-			this.txAnrede.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txAnrede.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			this.txAnrede.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txLand_KeyPress);
 			// 
 			// chkPrivat
@@ -979,8 +976,8 @@ namespace RegPAM
 			this.chkPrivat.Size = new System.Drawing.Size(128, 16);
 			this.chkPrivat.TabIndex = 9;
 			this.chkPrivat.Text = "oder: Privat";
-			this.chkPrivat.CheckedChanged += new System.EventHandler(this.txLand_TextChanged);
-			this.chkPrivat.Click += new System.EventHandler(this.txLand_TextChanged);
+			this.chkPrivat.CheckedChanged += new System.EventHandler(this.eingabe_Changed);
+			this.chkPrivat.Click += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// txTelefon
 			// 
@@ -989,7 +986,7 @@ namespace RegPAM
 			this.txTelefon.Size = new System.Drawing.Size(160, 20);
 			this.txTelefon.TabIndex = 11;
 			this.txTelefon.Text = "";
-			this.txTelefon.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txTelefon.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// txStrasse
 			// 
@@ -998,7 +995,7 @@ namespace RegPAM
 			this.txStrasse.Size = new System.Drawing.Size(128, 20);
 			this.txStrasse.TabIndex = 5;
 			this.txStrasse.Text = "";
-			this.txStrasse.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txStrasse.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// txNachname
 			// 
@@ -1007,7 +1004,7 @@ namespace RegPAM
 			this.txNachname.Size = new System.Drawing.Size(128, 20);
 			this.txNachname.TabIndex = 4;
 			this.txNachname.Text = "";
-			this.txNachname.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txNachname.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// txVorname
 			// 
@@ -1016,7 +1013,7 @@ namespace RegPAM
 			this.txVorname.Size = new System.Drawing.Size(128, 20);
 			this.txVorname.TabIndex = 3;
 			this.txVorname.Text = "";
-			this.txVorname.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txVorname.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// txTitel
 			// 
@@ -1033,7 +1030,7 @@ namespace RegPAM
 			this.txFirma.Size = new System.Drawing.Size(160, 20);
 			this.txFirma.TabIndex = 8;
 			this.txFirma.Text = "";
-			this.txFirma.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txFirma.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// txUser
 			// 
@@ -1042,7 +1039,7 @@ namespace RegPAM
 			this.txUser.Size = new System.Drawing.Size(128, 20);
 			this.txUser.TabIndex = 0;
 			this.txUser.Text = "";
-			this.txUser.TextChanged += new System.EventHandler(this.txLand_TextChanged);
+			this.txUser.TextChanged += new System.EventHandler(this.eingabe_Changed);
 			// 
 			// lbTelefon
 			// 
@@ -1132,7 +1129,7 @@ namespace RegPAM
 			this.btnOpenAGB.Size = new System.Drawing.Size(290, 23);
 			this.btnOpenAGB.TabIndex = 0;
 			this.btnOpenAGB.Text = "AGB öffnen";
-			this.btnOpenAGB.Click += new System.EventHandler(this.button2_Click_1);
+			this.btnOpenAGB.Click += new System.EventHandler(this.btnOpenAGB_Click);
 			// 
 			// closeTimer
 			// 
@@ -1360,7 +1357,7 @@ namespace RegPAM
 			}
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnOk_Click(object sender, System.EventArgs e)
 		{
 			if (this.rdNew.Checked)
 			{
@@ -1428,18 +1425,18 @@ namespace RegPAM
 			}
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void btnCancel_Click(object sender, System.EventArgs e)
 		{
 			Environment.ExitCode = 1;
 			this.Close();
 		}
 
-		private void groupBox1_Enter(object sender, System.EventArgs e)
+		private void grpExisting_Enter(object sender, System.EventArgs e)
 		{
 		
 		}
 
-		private void radioButton1_CheckedChanged(object sender, System.EventArgs e)
+		private void rdExist_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if (this.rdExist.Checked)
 			{
@@ -1465,13 +1462,13 @@ namespace RegPAM
 			}
 		}
 
-		private void button2_Click_1(object sender, System.EventArgs e)
+		private void btnOpenAGB_Click(object sender, System.EventArgs e)
 		{
 			System.Diagnostics.Process.Start("Agb_" + sprache + ".pdf"); 
 		}
 
 		
-		private void textBox5_TextChanged(object sender, System.EventArgs e)
+		private void txTelefax_TextChanged(object sender, System.EventArgs e)
 		{
 		
 		}
@@ -1504,7 +1501,7 @@ namespace RegPAM
 		
 		}
 
-		private void txLand_TextChanged(object sender, System.EventArgs e)
+		private void eingabe_Changed(object sender, System.EventArgs e)
 		{
 			if (this.chkPrivat.Checked)
 			{
@@ -1675,7 +1672,7 @@ namespace RegPAM
 			return strModel;
 		}
 
-		private void txSeriennummer_TextChanged(object sender, System.Windows.Forms.KeyPressEventArgs e)
+		private void txSeriennummer_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
 		
 		}

@@ -102,7 +102,7 @@ namespace RegPAM {
 			this.btnExternUrl.Size = new System.Drawing.Size(288, 23);
 			this.btnExternUrl.TabIndex = 1;
 			this.btnExternUrl.Text = "Registrierungseite im Browser öffnen";
-			this.btnExternUrl.Click += new System.EventHandler(this.button1_Click);
+			this.btnExternUrl.Click += new System.EventHandler(this.btnExternUrl_Click);
 			// 
 			// registriereForm
 			// 
@@ -196,7 +196,7 @@ namespace RegPAM {
 			return SEL[0] + "-" + SEL[3] + "-" + SEL[1] + "-" + SEL[2];
 		}
 
-		private void button1_Click(object sender, System.EventArgs e) {
+		private void btnExternUrl_Click(object sender, System.EventArgs e) {
 			System.Diagnostics.Process.Start(parentForm.normalRegUrl);
 			// Cleared so the caller sees no serial.
 			parentForm.serial = "";
